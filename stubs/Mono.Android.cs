@@ -37,7 +37,7 @@ namespace Android.Runtime {
 
 		internal static byte [] Utf8 (string text) => System.Text.Encoding.UTF8.GetBytes (text + "\0");
 
-		// Calls JNIEnv entry n, then throws any pending Java exception.
+		// Attaches this thread (JavaVM entry 4), calls JNIEnv entry n, throws any pending Java exception.
 		internal static nint Call (int n, nint a = 0, nint b = 0, nint c = 0, nint d = 0)
 		{
 			nint env;
